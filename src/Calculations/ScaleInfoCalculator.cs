@@ -52,15 +52,15 @@ namespace Common.Transformation.Calculations
         }
 
         /// <summary>
-        /// Corner handles use only HorizontalChange. It is multiplied by height/width to get the
-        /// amount applied to both axes.
+        /// Corner handles use only HorizontalChange. It moves the X edge, and multiplied by
+        /// height/width it gives the Y amount that keeps the frame's proportions.
         /// </summary>
         static ScaleInfo GetLeftBotScaleInfo(double width, double height, double horizontalChange)
         {
             //横向が引っ張られると
             double ratio = GetRatio(width, height);
             var resizeAmount = ratio *horizontalChange;
-            var scaleX = GetLeftScaleInfo(width, resizeAmount).ScaleX;
+            var scaleX = GetLeftScaleInfo(width, horizontalChange).ScaleX;
             // Negated so that dragging left (a negative change) also grows the shape downward.
             var scaleY = GetBotScaleInfo(height, -resizeAmount).ScaleY;
 
@@ -73,9 +73,9 @@ namespace Common.Transformation.Calculations
             //横向が引っ張られると
             double ratio = GetRatio(width, height);
             var resizeAmount = ratio * horizontalChange;
-            // For width 200, height 100 and a change of 20, resizeAmount is 10, giving scaleX 1.05
-            // and scaleY 1.1.
-            var scaleX = GetRightScaleInfo(width, resizeAmount).ScaleX;
+            // For width 200, height 100 and a change of 20, resizeAmount is 10, giving 1.1 on both
+            // axes.
+            var scaleX = GetRightScaleInfo(width, horizontalChange).ScaleX;
             var scaleY = GetBotScaleInfo(height, resizeAmount).ScaleY;
 
             return new ScaleInfo(scaleX, scaleY);
@@ -86,7 +86,7 @@ namespace Common.Transformation.Calculations
             //横向が引っ張られると
             double ratio = GetRatio(width, height);
             var resizeAmount = ratio * horizontalChange;
-            var scaleX = GetRightScaleInfo(width, resizeAmount).ScaleX;
+            var scaleX = GetRightScaleInfo(width, horizontalChange).ScaleX;
             // Negated so that dragging right also raises the top edge.
             var scaleY = GetTopScaleInfo(height, -resizeAmount).ScaleY;
 

@@ -192,7 +192,7 @@ namespace Common.Transformation.Control
         /// <summary>
         /// Событие на нажатие кнокпки мыши
         /// </summary>
-        public event RoutedEventHandler FrameMouseDoubleClick
+        public event MouseButtonEventHandler FrameMouseDoubleClick
         {
             add => AddHandler(FrameMouseDoubleClickEvent, value);
             remove => RemoveHandler(FrameMouseDoubleClickEvent, value);
@@ -200,7 +200,7 @@ namespace Common.Transformation.Control
 
         public static readonly RoutedEvent FrameMouseDoubleClickEvent =
             EventManager.RegisterRoutedEvent(
-                "FrameMouseDoubleClick", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(MovingFrame));
+                "FrameMouseDoubleClick", RoutingStrategy.Bubble, typeof(MouseButtonEventHandler), typeof(MovingFrame));
     
         /// <summary>
         /// Событие на смену матрицы
@@ -280,14 +280,14 @@ namespace Common.Transformation.Control
             Ellipse3.SetCanvasLocation(_currentRightBottom);
             Ellipse4.SetCanvasLocation(leftBottom);
 
-            var widht = (leftBottom - _currentLeftTop).Length;
-            var height = (leftBottom - _currentRightBottom).Length;
+            var widht = (leftBottom - _currentRightBottom).Length;
+            var height = (leftBottom - _currentLeftTop).Length;
 
             // Dividing by Scale keeps the handles a steady size on screen. The ratio is capped at
             // 100, which also catches a zero-length side, whose infinite ratio becomes 1600 /
             // Scale. For example, ActualHeight 600, side 300 and Scale 2 give 16 * 2 / 2 = 16.
-            ResizeThumbWidth = ResizeThumbSize * Math.Min(ActualHeight / widht, 100) / Scale;
-            ResizeThumbHeight = ResizeThumbSize * Math.Min(ActualWidth / height, 100) / Scale;
+            ResizeThumbWidth = ResizeThumbSize * Math.Min(ActualWidth / widht, 100) / Scale;
+            ResizeThumbHeight = ResizeThumbSize * Math.Min(ActualHeight / height, 100) / Scale;
 
             // This vector turns with the frame, so its direction follows the rotation.
             Vector vector = leftTop - rightTop;
@@ -355,7 +355,7 @@ namespace Common.Transformation.Control
         /// <summary>
         /// Событие вращения
         /// </summary>
-        private void TransformThumb_OnRotateDelta(object sender, RoutedEventArgs e)
+        private void TransformThumb_OnRotateDelta(object sender, DragDeltaEventArgs e)
         {
             var angle = AngleCalculator.GetAngle(CenterRect);
             var deltaAngle = angle - _previousAngle;
@@ -373,7 +373,7 @@ namespace Common.Transformation.Control
         /// <summary>
         /// Начало вращения
         /// </summary>
-        private void TransformThumb_OnRotateStarted(object sender, RoutedEventArgs e)
+        private void TransformThumb_OnRotateStarted(object sender, DragStartedEventArgs e)
         {
             // Reset at the start of each rotation, so the first delta does not include where the
             // previous rotation ended.

@@ -43,9 +43,9 @@ namespace Common.Transformation.Control.Thumbs
 
         public static readonly RoutedEvent RotateStartedEvent =
             EventManager.RegisterRoutedEvent(
-                "RotateStarted", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(TransformThumb));
+                "RotateStarted", RoutingStrategy.Bubble, typeof(DragStartedEventHandler), typeof(TransformThumb));
 
-        public event RoutedEventHandler RotateStarted
+        public event DragStartedEventHandler RotateStarted
         {
             add => AddHandler(RotateStartedEvent, value);
             remove => RemoveHandler(RotateStartedEvent, value);
@@ -53,9 +53,9 @@ namespace Common.Transformation.Control.Thumbs
 
         public static readonly RoutedEvent RotateDeltaEvent =
             EventManager.RegisterRoutedEvent(
-                "RotateDelta", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(TransformThumb));
+                "RotateDelta", RoutingStrategy.Bubble, typeof(DragDeltaEventHandler), typeof(TransformThumb));
 
-        public event RoutedEventHandler RotateDelta
+        public event DragDeltaEventHandler RotateDelta
         {
             add => AddHandler(RotateDeltaEvent, value);
             remove => RemoveHandler(RotateDeltaEvent, value);
@@ -162,9 +162,9 @@ namespace Common.Transformation.Control.Thumbs
             var rightTopToLeftTop = GetPointOnLine(rightTop, leftTop);
 
             // Each corner of the zone is pushed 400 out along both of its sides. A 100x50 frame at
-            // (0,0) gives (500,450), (-400,450), (-400,-400) and (500,-400), a 900x850 zone. In
-            // MovingFrame, Frame is declared after TransformThumb, so Frame draws above the zone
-            // and takes hits inside itself.
+            // (0,0) gives (500,450), (-400,450), (-400,-400) and (500,-400), a 900x850 zone. The
+            // outline polygon lies above the zone and takes hits inside the frame, so a press there
+            // drags this thumb; in MovingFrame, Frame lies above both and its handles take hits.
             yield return GetPointOnLine(leftTopAndRightTop, leftBottomAndRightBottom);
             yield return GetPointOnLine(rightTopToLeftTop, rightBottomToLeftBottom);
             yield return GetPointOnLine(rightBottomToLeftBottom, rightTopToLeftTop);
