@@ -15,12 +15,12 @@ namespace Common.Transformation.Example
             InitializeComponent();
         }
 
-        private void Frame_OnFrameChanged(object sender, RoutedEventArgs e)
+        private void MovingFrame_OnFrameChanged(object sender, RoutedEventArgs e)
         {
             Shape.RenderTransform = new MatrixTransform(((TransformChangedEventArgs)e).Matrix);
         }
 
-        private void Frame_OnFrameMouseDoubleClick(object sender, MouseButtonEventArgs e)
+        private void MovingFrame_OnFrameMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             // Puts frame and shape back where they started.
             MovingFrame.SetMatrixAction(Matrix.Identity);
