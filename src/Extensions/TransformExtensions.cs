@@ -18,8 +18,9 @@ namespace Common.Transformation.Extensions
         public static double GetAngleInDegrees(this Matrix matrix)
         {
             // Atan2 returns radians in (-π, π], so the result is in (-180, 180]. A pure
-            // RotateTransform(30) has M11 = cos 30° and M21 = -sin 30°, so this returns -30.
-            double radians = Math.Atan2(matrix.M21, matrix.M11);
+            // RotateTransform(30) has M11 = cos 30° and M12 = sin 30°, so this returns 30, the
+            // same sign as MovingFrame.RotationAngle.
+            double radians = Math.Atan2(matrix.M12, matrix.M11);
 
             return RadiansToDegrees(radians);
         }
