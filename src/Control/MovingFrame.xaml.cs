@@ -130,7 +130,7 @@ namespace Common.Transformation.Control
 
         #endregion
 
-        #region Private Fileds
+        #region Private Fields
 
         /// <summary>
         /// Размеры одного манипулятора
@@ -280,13 +280,13 @@ namespace Common.Transformation.Control
             Ellipse3.SetCanvasLocation(_currentRightBottom);
             Ellipse4.SetCanvasLocation(leftBottom);
 
-            var widht = (leftBottom - _currentRightBottom).Length;
+            var width = (leftBottom - _currentRightBottom).Length;
             var height = (leftBottom - _currentLeftTop).Length;
 
             // Dividing by Scale keeps the handles a steady size on screen. The ratio is capped at
             // 100, which also catches a zero-length side, whose infinite ratio becomes 1600 /
             // Scale. For example, ActualHeight 600, side 300 and Scale 2 give 16 * 2 / 2 = 16.
-            ResizeThumbWidth = ResizeThumbSize * Math.Min(ActualWidth / widht, 100) / Scale;
+            ResizeThumbWidth = ResizeThumbSize * Math.Min(ActualWidth / width, 100) / Scale;
             ResizeThumbHeight = ResizeThumbSize * Math.Min(ActualHeight / height, 100) / Scale;
 
             // This vector turns with the frame, so its direction follows the rotation.
