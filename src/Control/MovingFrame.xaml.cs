@@ -309,7 +309,7 @@ namespace Common.Transformation.Control
         /// <summary>
         /// Событие перемещения фрейма
         /// </summary>
-        private void Thumb_OnDragDelta(object sender, DragDeltaEventArgs e)
+        private void TransformThumb_OnDragDelta(object sender, DragDeltaEventArgs e)
         {
             var current = new Point(e.HorizontalChange, e.VerticalChange);
             // Only the step since the last event is applied. Totals of 5 and then 8 move the frame

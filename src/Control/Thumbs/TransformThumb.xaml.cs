@@ -174,7 +174,7 @@ namespace Common.Transformation.Control.Thumbs
         /// <summary>
         /// Событие на начало вращения
         /// </summary>
-        private void Rotate_TransformThumb_OnDragStarted(object sender, DragStartedEventArgs e)
+        private void Rotate_Thumb_OnDragStarted(object sender, DragStartedEventArgs e)
         {
             // Marking the inner drag handled keeps it from reaching DragStarted handlers on this
             // thumb or its ancestors, so only RotateStarted reports it.
