@@ -46,7 +46,7 @@ namespace Common.Transformation.Extensions
 
             // Prepending applies the scale before the existing transform. The centre is therefore
             // in the element's own untransformed coordinates, and the scale follows its rotation.
-            matrix.ScaleAtPrepend(scale.ScaleX, scale.ScaleY, scale.CenterX, scale.CanterY);
+            matrix.ScaleAtPrepend(scale.ScaleX, scale.ScaleY, scale.CenterX, scale.CenterY);
 
             element.RenderTransform = new MatrixTransform(matrix);
         }

@@ -14,15 +14,15 @@ namespace Common.Transformation.Control.DataModels
         /// <param name="scaleX">Масштаб по оси X</param>
         /// <param name="scaleY">Масштаб по оси Y</param>
         /// <param name="centerX">Координаты X</param>
-        /// <param name="canterY">Координаты Y</param>
-        public ScaleInfo(double scaleX, double scaleY, double centerX, double canterY)
+        /// <param name="centerY">Координаты Y</param>
+        public ScaleInfo(double scaleX, double scaleY, double centerX, double centerY)
         {
             // The two-argument overload arrives here with centre (0,0), so ApplyScale then scales
             // about the element's own origin. A factor of 1 leaves that axis unchanged.
             ScaleX = scaleX;
             ScaleY = scaleY;
             CenterX = centerX;
-            CanterY = canterY;
+            CenterY = centerY;
         }
 
         /// <summary>
@@ -43,6 +43,6 @@ namespace Common.Transformation.Control.DataModels
         /// <summary>
         /// Координаты точки изменчивости масштаба по оси Y
         /// </summary>
-        public double CanterY { get; }
+        public double CenterY { get; }
     }
 }
