@@ -18,11 +18,10 @@ namespace Common.Transformation.Calculations
             HorizontalAlignment horizontalAlignment,
             VerticalAlignment verticalAlignment)
         {
-            ScaleInfo ret = new ScaleInfo();
             var width = transformFrame.ActualWidth;
             var height = transformFrame.ActualHeight;
 
-            ret =
+            return
                 //左上
                 (horizontalAlignment == HorizontalAlignment.Left && verticalAlignment == VerticalAlignment.Top) ? GetLeftTopScaleInfo(width, height, e.HorizontalChange) :
 
@@ -46,9 +45,7 @@ namespace Common.Transformation.Calculations
 
                 //左下
                 (horizontalAlignment == HorizontalAlignment.Left && verticalAlignment == VerticalAlignment.Bottom) ? GetLeftBotScaleInfo(width, height, e.HorizontalChange) :
-                ret;
-
-            return ret;
+                new ScaleInfo();
         }
 
         /// <summary>

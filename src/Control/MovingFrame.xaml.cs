@@ -230,8 +230,7 @@ namespace Common.Transformation.Control
                 {
                     RoutedEvent = FrameMouseDoubleClickEvent,
                     Source = sender
-                }
-            ;
+                };
 
             RaiseEvent(routedEventArgs);
         }
@@ -329,12 +328,9 @@ namespace Common.Transformation.Control
         {
             if (sender is Thumb thumb)
             {
-                var horizontalAlignment = thumb.HorizontalAlignment;
-                var verticalAlignment = thumb.VerticalAlignment;
-
                 // All eight handles share this handler, so the alignment identifies which edge or
                 // corner was dragged.
-                ScaleInfo scale = ScaleInfoCalculator.GetScaleInfo(e, Frame, horizontalAlignment, verticalAlignment);
+                ScaleInfo scale = ScaleInfoCalculator.GetScaleInfo(e, Frame, thumb.HorizontalAlignment, thumb.VerticalAlignment);
 
                 Frame.ApplyScale(scale);
 
@@ -400,9 +396,7 @@ namespace Common.Transformation.Control
         {
             if (d is MovingFrame control)
             {
-                var value = e.NewValue;
-
-                if (value is double scale)
+                if (e.NewValue is double scale)
                 {
                     // For example, Scale 4 gives 0.25. A Scale of 0 gives infinity, because this
                     // is double division.

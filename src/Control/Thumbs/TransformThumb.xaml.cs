@@ -122,8 +122,7 @@ namespace Common.Transformation.Control.Thumbs
                     rightTop,
                     rightBottom,
                     leftBottom,
-                }
-                ;
+                };
 
             Points = new PointCollection(points);
 
